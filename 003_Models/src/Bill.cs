@@ -1,8 +1,6 @@
 using Helpers;
 using Helpers.Tests;
 using Microsoft.AppCenter.Crashes;
-using Models.Framework;
-using Models.Framework.Tests;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -39,6 +37,15 @@ namespace Models
         private bool _isTaxIncludedInTip;
         private string _analyzeResult;
         private string _image;
+
+        public Bill(ISettings settings)
+        {
+            InstanceCounter++;
+            _settings = settings;
+            _settings.PropertyChanged += SettingsPropertyChanged;
+            FixedState = new List<string>();
+            ClearAll();
+        }
 
         public string AnalyzeResult
         {

@@ -1,5 +1,4 @@
 using System;
-using static Helpers.NumberHelper;
 using System.Collections.ObjectModel;
 using Models.Annotations;
 using Models.Toolkit;

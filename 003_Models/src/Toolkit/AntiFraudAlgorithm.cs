@@ -1,0 +1,7 @@
+namespace Models.Toolkit
+{
+    public enum AntiFraudAlgorithm
+    {
+        None
+    }
+}
