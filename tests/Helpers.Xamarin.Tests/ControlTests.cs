@@ -1,0 +1,93 @@
+using System.Linq;
+using Helpers.Xamarin.CustomControls;
+using Helpers.Xamarin.SkiaSharpToolkit;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
+using Xamarin.Forms;
+using Xunit;
+using static Stubs.Forms.DesktopPlatform;
+
+namespace Helpers.Xamarin.Tests
+{
+    public class ControlTests
+    {
+        public ControlTests()
+        {
+            Forms.Init();
+            Animation.AnimationExtensions.AnimationsEnabled = true;
+        }
+
+        [Fact]
+        public void LabelAutoFitFitsTheFontBetweenMinAndMax()
+        {
+            var small = Render(new LabelAutoFit { Text = "Total 129.00" });
+            small.SetValue(LabelAutoFit.MinFontSizeProperty, 8.0);
+            small.SetValue(LabelAutoFit.MaxFontSizeProperty, 60.0);
+            var large = Render(new LabelAutoFit { Text = "Total 129.00" });
+            large.SetValue(LabelAutoFit.MinFontSizeProperty, 8.0);
+            large.SetValue(LabelAutoFit.MaxFontSizeProperty, 60.0);
+
+            small.Layout(new Rectangle(0, 0, 80, 20));
+            large.Layout(new Rectangle(0, 0, 300, 100));
+
+            Assert.InRange(small.FontSize, 8, 60);
+            Assert.InRange(large.FontSize, 8, 60);
+            Assert.True(large.FontSize > small.FontSize);
+        }
+
+        [Fact]
+        public void AnimatedFlexLayoutWrapsItsChildren()
+        {
+            var layout = new AnimatedFlexLayout();
+            for (var i = 0; i < 3; i++)
+                layout.Children.Add(new BoxView { WidthRequest = 40, HeightRequest = 20 });
+
+            Render(layout);
+            Assert.Equal(40, layout.Measure(100, double.PositiveInfinity).Request.Height);
+            layout.Layout(new Rectangle(0, 0, 100, 200));
+
+            Assert.Equal(new Rectangle(40, 0, 40, 20), layout.Children[1].Bounds);
+            Assert.Equal(new Rectangle(0, 20, 40, 20), layout.Children[2].Bounds);
+            Assert.True(Forms.WaitFor(() => layout.Children.All(c => c.Scale == 1)));
+        }
+
+        [Fact]
+        public void BlinkingContentViewBlinksWhileIsBlinking()
+        {
+            var view = Render(new BlinkingContentView());
+            view.Layout(new Rectangle(0, 0, 50, 50));
+
+            view.SetValue(BlinkingContentView.IsBlinkingProperty, true);
+            Assert.True(Forms.WaitFor(() => view.Opacity < 0.5));
+            view.SetValue(BlinkingContentView.IsBlinkingProperty, false);
+
+            Assert.True(Forms.WaitFor(() => !view.AnimationIsRunning("BlinkAnimation")));
+        }
+
+        private static SKColor DrawSvg(string resourceId, string fill)
+        {
+            SVGImage.SourceAssembly = typeof(ControlTests).Assembly;
+            var image = Render(new SVGImage());
+            image.Layout(new Rectangle(0, 0, 40, 40));
+            var canvas = (SKCanvasView)image.Content;
+            if (fill != null)
+                image.SetValue(SVGImage.StringToReplaceProperty, new ResourceDictionary { { "#FILL", fill } });
+            image.SetValue(SVGImage.ResourceIdProperty, resourceId);
+
+            Assert.True(Forms.WaitFor(() => canvas.Snapshot != null));
+            using (var bitmap = SKBitmap.FromImage(canvas.Snapshot))
+            {
+                // A 20x10 picture scaled to 40x40 fills the middle band and leaves the top clear.
+                Assert.Equal(0, bitmap.GetPixel(20, 2).Alpha);
+                return bitmap.GetPixel(20, 20);
+            }
+        }
+
+        [Fact]
+        public void SvgImageDrawsTheEmbeddedResourceScaledAndCentred()
+        {
+            Assert.Equal(SKColors.Red, DrawSvg("Helpers.Xamarin.Tests.Resources.logo.svg", "#ff0000"));
+            Assert.Equal(SKColors.Blue, DrawSvg("Helpers.Xamarin.Tests.Resources.logo.svgz", null));
+        }
+    }
+}
