@@ -8,7 +8,7 @@ namespace Helpers.Xamarin.PlatformSpecific
     public enum FeedbackType
     {
         /// <summary>
-        /// Values are set explicitly and 5 is not used, so the numbers are not contiguous.
+        /// Values are set explicitly and match the platform's constants.
         /// </summary>
         LongPress = 0,
 
@@ -32,6 +32,10 @@ namespace Helpers.Xamarin.PlatformSpecific
         /// Clock tick feedback.
         /// </summary>
         ClockTick = 4,
+        /// <summary>
+        /// Indicates that a date was selected in a calendar.
+        /// </summary>
+        CalendarDate = 5,
 
         /// <summary>
         /// Indicates that the user has invoked a context action on an
