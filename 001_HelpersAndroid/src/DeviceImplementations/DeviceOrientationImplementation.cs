@@ -8,11 +8,11 @@ namespace Helpers.Android.DeviceImplementations
     {
         public static Activity Activity { get; set; }
         /// <summary>
-        /// Returns a fixed top inset of 6 and ignores the status bar height.
+        /// The top inset is the status bar height.
         /// </summary>
         public override Thickness GetSafeArea()
         {
-            var statusBarHeight = 6;
+            var statusBarHeight = GetStatusBarHeight();
             return new Thickness(0, statusBarHeight, 0, 0);
         }
 

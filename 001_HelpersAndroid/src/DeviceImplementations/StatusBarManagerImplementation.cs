@@ -15,16 +15,16 @@ namespace Helpers.Android.DeviceImplementations
         public static Activity Activity {get; set;}
 
         /// <summary>
-        /// page and animated are ignored; only Dark and Light change anything.
+        /// page and animated are ignored; only WhiteText and DarkText change anything.
         /// </summary>
         public void SetStatusBarStyle(Page page,StatusBarStyle style, bool animated)
         {
 			switch (style)
 			{
-				case StatusBarStyle.Dark: 
+				case StatusBarStyle.WhiteText:
 					SetDarkTheme();
 					break;
-				case StatusBarStyle.Light:
+				case StatusBarStyle.DarkText:
 					SetLightTheme();
 					break;
 			}

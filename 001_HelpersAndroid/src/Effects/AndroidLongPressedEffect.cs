@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
 using Android.Views;
-using Prism.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+
+[assembly: ResolutionGroupName("ELLARIO")]
+[assembly: ExportEffect(typeof(Helpers.Android.Effects.AndroidLongPressedEffect), "LongPressedEffect")]
 
 namespace Helpers.Android.Effects
 {
