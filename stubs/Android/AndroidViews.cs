@@ -1,0 +1,245 @@
+// Stand-in for Mono.Android's views, window, activity and input method manager (no Android SDK
+// here): each records what was done to it so a caller can read it back, and taps and long presses
+// are raised by the caller through PerformClick and PerformLongClick.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+
+namespace Android.Views
+{
+    public enum FeedbackConstants
+    {
+        LongPress = 0,
+        VirtualKey = 1,
+        KeyboardTap = 3,
+        ClockTick = 4,
+        ContextClick = 6,
+        KeyboardRelease = 7,
+        VirtualKeyRelease = 8,
+        TextHandleMove = 9
+    }
+
+    public enum SoundEffects
+    {
+        Click = 0
+    }
+
+    public enum StatusBarVisibility
+    {
+        Visible = 0
+    }
+
+    [Flags]
+    public enum SystemUiFlags
+    {
+        Visible = 0,
+        LightStatusBar = 8192
+    }
+
+    public class View
+    {
+        public View(Context context)
+        {
+            Context = context;
+        }
+
+        public Context Context { get; }
+
+        public event EventHandler Click;
+
+        public event EventHandler<LongClickEventArgs> LongClick;
+
+        public StatusBarVisibility SystemUiVisibility { get; set; }
+
+        public bool HasFocus { get; private set; }
+
+        public object WindowToken { get; } = new object();
+
+        /// <summary>
+        /// Where the view stands on screen, in pixels.
+        /// </summary>
+        public int ScreenX { get; set; }
+
+        public int ScreenY { get; set; }
+
+        public List<FeedbackConstants> HapticFeedbacks { get; } = new List<FeedbackConstants>();
+
+        public List<SoundEffects> SoundEffectsPlayed { get; } = new List<SoundEffects>();
+
+        public bool PerformHapticFeedback(FeedbackConstants feedbackConstant)
+        {
+            HapticFeedbacks.Add(feedbackConstant);
+            return true;
+        }
+
+        public void PlaySoundEffect(SoundEffects soundConstant)
+        {
+            SoundEffectsPlayed.Add(soundConstant);
+        }
+
+        public void GetLocationOnScreen(int[] location)
+        {
+            location[0] = ScreenX;
+            location[1] = ScreenY;
+        }
+
+        public void RequestFocus()
+        {
+            HasFocus = true;
+        }
+
+        public void ClearFocus()
+        {
+            HasFocus = false;
+        }
+
+        public bool PerformClick()
+        {
+            Click?.Invoke(this, EventArgs.Empty);
+            return Click != null;
+        }
+
+        public bool PerformLongClick()
+        {
+            var args = new LongClickEventArgs(true);
+            LongClick?.Invoke(this, args);
+            return LongClick != null && args.Handled;
+        }
+
+        public class LongClickEventArgs : EventArgs
+        {
+            public LongClickEventArgs(bool handled)
+            {
+                Handled = handled;
+            }
+
+            public bool Handled { get; set; }
+        }
+    }
+
+    public class Window
+    {
+        public Window(Context context)
+        {
+            DecorView = new View(context);
+        }
+
+        public View DecorView { get; }
+
+        public Android.Graphics.Color StatusBarColor { get; private set; }
+
+        public Android.Graphics.Color NavigationBarColor { get; private set; }
+
+        public void SetStatusBarColor(Android.Graphics.Color color)
+        {
+            StatusBarColor = color;
+        }
+
+        public void SetNavigationBarColor(Android.Graphics.Color color)
+        {
+            NavigationBarColor = color;
+        }
+    }
+}
+
+namespace Android.Views.InputMethods
+{
+    public enum HideSoftInputFlags
+    {
+        None = 0
+    }
+
+    public enum ShowFlags
+    {
+        Forced = 2
+    }
+
+    public class InputMethodManager
+    {
+        /// <summary>
+        /// The view the keyboard was last shown for, null while it is hidden.
+        /// </summary>
+        public View KeyboardShownFor { get; private set; }
+
+        public bool ShowSoftInput(View view, ShowFlags flags)
+        {
+            KeyboardShownFor = view;
+            return view != null;
+        }
+
+        public bool HideSoftInputFromWindow(object windowToken, HideSoftInputFlags flags)
+        {
+            var wasShown = KeyboardShownFor != null;
+            KeyboardShownFor = null;
+            return wasShown;
+        }
+    }
+}
+
+namespace Android.Graphics
+{
+    public struct Color
+    {
+        public Color(int r, int g, int b, int a)
+        {
+            R = (byte)r;
+            G = (byte)g;
+            B = (byte)b;
+            A = (byte)a;
+        }
+
+        public byte R { get; }
+
+        public byte G { get; }
+
+        public byte B { get; }
+
+        public byte A { get; }
+
+        public static Color Transparent => new Color(0, 0, 0, 0);
+
+        public override string ToString() => $"#{A:x2}{R:x2}{G:x2}{B:x2}";
+    }
+}
+
+namespace Android.App
+{
+    using Android.Views;
+
+    public class Activity : Context
+    {
+        private int _requestCode;
+
+        public Activity()
+        {
+            Window = new Window(this);
+        }
+
+        public Window Window { get; }
+
+        public View CurrentFocus { get; set; }
+
+        /// <summary>
+        /// The intent of the last StartActivityForResult, null before it.
+        /// </summary>
+        public Intent StartedIntent { get; private set; }
+
+        public void StartActivityForResult(Intent intent, int requestCode)
+        {
+            StartedIntent = intent;
+            _requestCode = requestCode;
+        }
+
+        /// <summary>
+        /// Ends the started activity with the result, which reaches OnActivityResult.
+        /// </summary>
+        public void FinishStartedActivity(Result resultCode, Intent data = null)
+        {
+            OnActivityResult(_requestCode, resultCode, data);
+        }
+
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+        }
+    }
+}
