@@ -8,7 +8,7 @@ namespace Helpers.Xamarin.PlatformSpecific
     public enum FeedbackType
     {
         /// <summary>
-        /// Values are set explicitly and match the platform's constants.
+        /// Values are set explicitly, one number for each kind.
         /// </summary>
         LongPress = 0,
 

@@ -51,8 +51,8 @@ namespace Stubs.Forms
         /// </summary>
         public static T Render<T>(T element) where T : Element
         {
-            typeof(Element).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.SetValue(element, true);
-            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.SetValue(element, true);
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
             foreach (var child in element.LogicalChildren)
                 Render(child);
             return element;
