@@ -74,6 +74,10 @@ namespace Android.Util
     public class DisplayMetrics
     {
         public float Density { get; set; } = 1;
+
+        public int WidthPixels { get; set; } = 1080;
+
+        public int HeightPixels { get; set; } = 1920;
     }
 }
 

@@ -20,3 +20,61 @@ namespace Android.Graphics
         }
     }
 }
+
+namespace Android.Graphics
+{
+    /// <summary>
+    /// Pixels held in a SkiaSharp bitmap.
+    /// </summary>
+    public class Bitmap
+    {
+        public enum Config
+        {
+            Argb8888
+        }
+
+        public enum CompressFormat
+        {
+            Jpeg,
+            Png,
+            Webp
+        }
+
+        private Bitmap(int width, int height)
+        {
+            Pixels = new SKBitmap(width, height, SKColorType.Rgba8888, SKAlphaType.Premul);
+        }
+
+        internal SKBitmap Pixels { get; }
+
+        public int Width => Pixels.Width;
+
+        public int Height => Pixels.Height;
+
+        public static Bitmap CreateBitmap(int width, int height, Config config)
+        {
+            return new Bitmap(width, height);
+        }
+
+        public bool Compress(CompressFormat format, int quality, System.IO.Stream stream)
+        {
+            var skFormat = format == CompressFormat.Png ? SKEncodedImageFormat.Png : format == CompressFormat.Jpeg ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Webp;
+            return Pixels.Encode(stream, skFormat, quality);
+        }
+    }
+
+    public class Canvas
+    {
+        public Canvas(Bitmap bitmap)
+        {
+            Surface = new SKCanvas(bitmap.Pixels);
+        }
+
+        internal SKCanvas Surface { get; }
+
+        public void DrawColor(Color color)
+        {
+            Surface.DrawColor(new SKColor(color.R, color.G, color.B, color.A), SKBlendMode.SrcOver);
+        }
+    }
+}

@@ -51,6 +51,20 @@ namespace Android.Views
 
         public StatusBarVisibility SystemUiVisibility { get; set; }
 
+        public bool Clickable { get; set; }
+
+        public bool LongClickable { get; set; }
+
+        public ViewGroup.LayoutParams LayoutParameters { get; set; }
+
+        public int Left { get; private set; }
+
+        public int Top { get; private set; }
+
+        public int Width { get; private set; }
+
+        public int Height { get; private set; }
+
         public bool HasFocus { get; private set; }
 
         public object WindowToken { get; } = new object();
@@ -77,7 +91,22 @@ namespace Android.Views
             SoundEffectsPlayed.Add(soundConstant);
         }
 
-        public void GetLocationOnScreen(int[] location)
+        public void Layout(int l, int t, int r, int b)
+        {
+            Left = l;
+            Top = t;
+            Width = r - l;
+            Height = b - t;
+        }
+
+        /// <summary>
+        /// A plain view draws nothing; the Forms renderer's view draws its element.
+        /// </summary>
+        public virtual void Draw(Android.Graphics.Canvas canvas)
+        {
+        }
+
+        public virtual void GetLocationOnScreen(int[] location)
         {
             location[0] = ScreenX;
             location[1] = ScreenY;
@@ -114,6 +143,26 @@ namespace Android.Views
             }
 
             public bool Handled { get; set; }
+        }
+    }
+
+    public class ViewGroup : View
+    {
+        public ViewGroup(Context context) : base(context)
+        {
+        }
+
+        public class LayoutParams
+        {
+            public LayoutParams(int width, int height)
+            {
+                Width = width;
+                Height = height;
+            }
+
+            public int Width { get; set; }
+
+            public int Height { get; set; }
         }
     }
 
@@ -197,6 +246,8 @@ namespace Android.Graphics
         public byte A { get; }
 
         public static Color Transparent => new Color(0, 0, 0, 0);
+
+        public static Color White => new Color(255, 255, 255, 255);
 
         public override string ToString() => $"#{A:x2}{R:x2}{G:x2}{B:x2}";
     }

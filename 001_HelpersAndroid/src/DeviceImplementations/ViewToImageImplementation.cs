@@ -1,7 +1,6 @@
 using System.IO;
 using Android.Graphics;
 using Android.Views;
-using Android.Widget;
 using Application = Android.App.Application;
 using Color = Android.Graphics.Color;
 using Xamarin.Forms;
