@@ -191,6 +191,11 @@ namespace Android.App
 
     public class Application : Android.Content.Context
     {
+        public Application()
+        {
+            SystemServices[InputMethodService] = new Android.Views.InputMethods.InputMethodManager();
+        }
+
         public static Android.Content.Context Context { get; set; } = new Application();
 
         public override Android.Content.Context ApplicationContext => this;

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Settings.Global and Java.Lang exceptions (no Android SDK here):
+// Stand-in for Mono.Android's Settings.Global, Java.Lang exceptions and boxed values (no Android SDK here):
 // Settings.Global reads the values that the caller put into the ContentResolver.
 using System.Globalization;
 using Android.Content;
@@ -27,6 +27,8 @@ namespace Android.Provider
 
 namespace Java.Lang
 {
+    using System.Globalization;
+
     public class Exception : System.Exception
     {
         public Exception()
@@ -40,5 +42,48 @@ namespace Java.Lang
 
     public class NoSuchMethodError : System.Exception
     {
+    }
+
+    /// <summary>
+    /// A boxed Java value; ToString gives its text as Java writes it.
+    /// </summary>
+    public class Object
+    {
+        private readonly string _text;
+
+        protected Object(string text)
+        {
+            _text = text;
+        }
+
+        public override string ToString() => _text;
+    }
+
+    public sealed class String : Object
+    {
+        public String(char[] value) : base(new string(value))
+        {
+        }
+    }
+
+    public sealed class Boolean : Object
+    {
+        public Boolean(bool value) : base(value ? "true" : "false")
+        {
+        }
+    }
+
+    public sealed class Long : Object
+    {
+        public Long(long value) : base(value.ToString(CultureInfo.InvariantCulture))
+        {
+        }
+    }
+
+    public sealed class Integer : Object
+    {
+        public Integer(int value) : base(value.ToString(CultureInfo.InvariantCulture))
+        {
+        }
     }
 }

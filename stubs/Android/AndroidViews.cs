@@ -148,8 +148,20 @@ namespace Android.Views
 
     public class ViewGroup : View
     {
+        private readonly List<View> _children = new List<View>();
+
         public ViewGroup(Context context) : base(context)
         {
+        }
+
+        public void AddView(View child)
+        {
+            _children.Add(child);
+        }
+
+        public View GetChildAt(int index)
+        {
+            return _children[index];
         }
 
         public class LayoutParams

@@ -3,7 +3,6 @@
 // gets a renderer whose native view attaches the element's effects, draws the element's
 // background and its children, and reports the element's place on screen in pixels.
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -101,7 +100,12 @@ namespace Xamarin.Forms.Platform.Android
                 Element = element;
                 Tracker = new VisualElementTracker(this);
                 // Views that are not layouts get a native control inside the container.
-                Control = element is Layout ? null : new AView(context);
+                if (!(element is Layout))
+                {
+                    Control = new AView(context);
+                    AddView(Control);
+                }
+
                 element.SetValue(RendererProperty, this);
                 element.IsPlatformEnabled = true;
                 foreach (var child in ((IElementController)element).LogicalChildren.OfType<VisualElement>())
@@ -131,10 +135,8 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (effect is PlatformEffect platformEffect)
                 {
-                    var type = typeof(PlatformEffect<ViewGroup, AView>);
-                    var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-                    type.GetMethod("SetContainer", flags).Invoke(platformEffect, new object[] { this });
-                    type.GetMethod("SetControl", flags).Invoke(platformEffect, new object[] { Control });
+                    platformEffect.SetContainer(this);
+                    platformEffect.SetControl(Control);
                 }
             }
 

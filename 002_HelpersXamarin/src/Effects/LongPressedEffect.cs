@@ -28,9 +28,9 @@ namespace Helpers.Xamarin.Effects
             BindableProperty.CreateAttached("CommandParameter", typeof(object), typeof(LongPressedEffect), null);
 
         /// <summary>
-        /// Private handler called by InvokeTapped; while it is null, that call does nothing.
+        /// The tapped event handler, raised by InvokeTapped.
         /// </summary>
-        EventHandler<EventArgs>? Tapped;
+        public event EventHandler<EventArgs>? Tapped;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="T:Helpers.Xamarin.Effects.LongPressedEffect"/> class.
