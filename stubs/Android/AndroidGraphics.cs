@@ -35,9 +35,7 @@ namespace Android.Graphics
 
         public enum CompressFormat
         {
-            Jpeg,
-            Png,
-            Webp
+            Png
         }
 
         private Bitmap(int width, int height)
@@ -47,10 +45,6 @@ namespace Android.Graphics
 
         internal SKBitmap Pixels { get; }
 
-        public int Width => Pixels.Width;
-
-        public int Height => Pixels.Height;
-
         public static Bitmap CreateBitmap(int width, int height, Config config)
         {
             return new Bitmap(width, height);
@@ -58,8 +52,7 @@ namespace Android.Graphics
 
         public bool Compress(CompressFormat format, int quality, System.IO.Stream stream)
         {
-            var skFormat = format == CompressFormat.Png ? SKEncodedImageFormat.Png : format == CompressFormat.Jpeg ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Webp;
-            return Pixels.Encode(stream, skFormat, quality);
+            return Pixels.Encode(stream, SKEncodedImageFormat.Png, quality);
         }
     }
 

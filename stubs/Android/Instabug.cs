@@ -32,8 +32,7 @@ namespace Com.Instabug.Library.UI.Onboarding
         public enum State
         {
             Live,
-            Beta,
-            Disabled
+            Beta
         }
     }
 }
