@@ -87,8 +87,11 @@ namespace HelpersAndroid.Example
         /// </summary>
         private static async Task Download()
         {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             var listener = new HttpListener();
-            var port = new Random().Next(20000, 40000);
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
             var serving = Task.Run(async () =>
