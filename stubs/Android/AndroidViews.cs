@@ -61,20 +61,9 @@ namespace Android.Views
 
         public int Top { get; private set; }
 
-        public int Width { get; private set; }
-
-        public int Height { get; private set; }
-
         public bool HasFocus { get; private set; }
 
         public object WindowToken { get; } = new object();
-
-        /// <summary>
-        /// Where the view stands on screen, in pixels.
-        /// </summary>
-        public int ScreenX { get; set; }
-
-        public int ScreenY { get; set; }
 
         public List<FeedbackConstants> HapticFeedbacks { get; } = new List<FeedbackConstants>();
 
@@ -95,8 +84,6 @@ namespace Android.Views
         {
             Left = l;
             Top = t;
-            Width = r - l;
-            Height = b - t;
         }
 
         /// <summary>
@@ -106,10 +93,13 @@ namespace Android.Views
         {
         }
 
+        /// <summary>
+        /// A plain view stands where it was laid out; the Forms renderer's view adds its parents.
+        /// </summary>
         public virtual void GetLocationOnScreen(int[] location)
         {
-            location[0] = ScreenX;
-            location[1] = ScreenY;
+            location[0] = Left;
+            location[1] = Top;
         }
 
         public void RequestFocus()

@@ -14,10 +14,15 @@ namespace Xamarin.Forms.Platform.Android
 {
     public static class Forms
     {
+        private static bool _initialized;
+
         public static void Init(Context activity, Bundle bundle)
         {
+            if (_initialized)
+                return;
             Stubs.Forms.DesktopPlatform.Init();
             Registrar.RegisterAll(System.Array.Empty<System.Type>());
+            _initialized = true;
         }
     }
 
