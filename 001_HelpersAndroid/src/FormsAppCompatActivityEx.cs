@@ -15,7 +15,8 @@ namespace Helpers.Android
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             LogStream.WriteLine($"OnActivityResult request: {requestCode}, result: {resultCode}, data: {data}");
-            // With no subscribers this is skipped, and the result is only logged.
+            base.OnActivityResult(requestCode, resultCode, data);
+            // With no subscribers this is skipped, after the base class has handled the result.
             ActivityResult?.Invoke(requestCode, resultCode, data);
         }
     }

@@ -61,6 +61,10 @@ namespace Android.Views
 
         public int Top { get; private set; }
 
+        public int Width { get; private set; }
+
+        public int Height { get; private set; }
+
         public bool HasFocus { get; private set; }
 
         public object WindowToken { get; } = new object();
@@ -84,6 +88,16 @@ namespace Android.Views
         {
             Left = l;
             Top = t;
+            Width = r - l;
+            Height = b - t;
+            OnLayout(true, l, t, r, b);
+        }
+
+        /// <summary>
+        /// A plain view has nothing to place; the Forms renderer's view lays out its children.
+        /// </summary>
+        protected virtual void OnLayout(bool changed, int l, int t, int r, int b)
+        {
         }
 
         /// <summary>

@@ -1,7 +1,8 @@
 // Stand-in for the Xamarin.Forms Android platform (no Android SDK here): Forms.Init starts the
 // desktop Forms platform from stubs/Common and registers exported effects; each rendered element
-// gets a renderer whose native view attaches the element's effects, draws the element's
-// background and its children, and reports the element's place on screen in pixels.
+// gets a renderer whose native view attaches the element's effects, lays out its children, draws
+// the element's background over its own laid-out size and its children, and reports the element's
+// place on screen in pixels.
 using System.Linq;
 using Android.App;
 using Android.Content;
@@ -145,6 +146,14 @@ namespace Xamarin.Forms.Platform.Android
                 }
             }
 
+            protected override void OnLayout(bool changed, int l, int t, int r, int b)
+            {
+                foreach (var child in ((IElementController)Element).LogicalChildren.OfType<VisualElement>())
+                {
+                    GetRenderer(child).Tracker.UpdateLayout();
+                }
+            }
+
             public override void Draw(global::Android.Graphics.Canvas canvas)
             {
                 var density = Context.Resources.DisplayMetrics.Density;
@@ -153,7 +162,7 @@ namespace Xamarin.Forms.Platform.Android
                     var color = Element.BackgroundColor.ToAndroid();
                     using (var paint = new SkiaSharp.SKPaint { Color = new SkiaSharp.SKColor(color.R, color.G, color.B, color.A) })
                     {
-                        canvas.Surface.DrawRect(0, 0, (float)(Element.Width * density), (float)(Element.Height * density), paint);
+                        canvas.Surface.DrawRect(0, 0, Width, Height, paint);
                     }
                 }
 

@@ -33,6 +33,10 @@ namespace Helpers.Android.Tests
             Assert.Equal(SKColors.White, image.GetPixel(10, 10));
             Assert.Equal(SKColors.Red, image.GetPixel(30, 30));
             Assert.Equal(SKColors.White, image.GetPixel(30, 70));
+
+            new ViewToImageImplementation().SaveAsImage(new ContentView { BackgroundColor = Color.Blue }, new Rectangle(0, 0, 100, 50), path);
+            using var filled = SKBitmap.Decode(path);
+            Assert.Equal(SKColors.Blue, filled.GetPixel(199, 99));
         }
 
         [Fact]

@@ -28,12 +28,12 @@ namespace Helpers.Android.DeviceImplementations
             var vRenderer = Platform.CreateRendererWithContext(view, _context);
             var nView = vRenderer.View;
             vRenderer.Tracker.UpdateLayout();
-            var viewG = new ViewGroup.LayoutParams((int)size.Width, (int)size.Height);
+            // The native view is sized in pixels, like the bitmap it is drawn on.
+            var density = _context.Resources.DisplayMetrics.Density;
+            var viewG = new ViewGroup.LayoutParams((int)(size.Width * density), (int)(size.Height * density));
             nView.LayoutParameters = viewG;
             view.Layout(size);
-            // The native view is laid out to WidthRequest and HeightRequest, not to size, so both
-            // should be set on the view.
-            nView.Layout(0, 0, (int)view.WidthRequest, (int)view.HeightRequest);
+            nView.Layout(0, 0, viewG.Width, viewG.Height);
             return nView;
         }
 
