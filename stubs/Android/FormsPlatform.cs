@@ -21,6 +21,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (_initialized)
                 return;
+            Stubs.Forms.DesktopPlatform.Platform = Device.Android;
             Stubs.Forms.DesktopPlatform.Init();
             Registrar.RegisterAll(System.Array.Empty<System.Type>());
             _initialized = true;

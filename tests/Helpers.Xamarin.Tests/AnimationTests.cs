@@ -78,6 +78,14 @@ namespace Helpers.Xamarin.Tests
             helper.PanGesturePull(view, new PanUpdatedEventArgs(GestureStatus.Completed, 1));
             Assert.True(Forms.WaitFor(() => view.TranslationX == 0 && view.TranslationY == 0));
 
+            // On Android each event's pan is added up raw, then resisted once.
+            Stubs.Forms.DesktopPlatform.Platform = Device.Android;
+            helper.PanGesturePull(view, new PanUpdatedEventArgs(GestureStatus.Started, 1));
+            helper.PanGesturePull(view, new PanUpdatedEventArgs(GestureStatus.Running, 1, 64, 0), 0.5);
+            helper.PanGesturePull(view, new PanUpdatedEventArgs(GestureStatus.Running, 1, 36, 0), 0.5);
+            Stubs.Forms.DesktopPlatform.Platform = "Desktop";
+            Assert.Equal(10, view.TranslationX, 6);
+
             helper.AnimationTap(view, System.EventArgs.Empty);
             Assert.True(Forms.WaitFor(() => view.Scale < 1));
             Assert.True(Forms.WaitFor(() => view.Scale == 1));

@@ -22,9 +22,8 @@ namespace Helpers.Xamarin.Animation
         private DateTimeOffset _previousMeasureTime = DateTimeOffset.MinValue;
 
         /// <summary>
-        /// On Android the pan is built by adding each event's TotalX to this field. After every
-        /// update the field is overwritten with the resisted offset, and speed is measured from
-        /// that offset.
+        /// On Android the pan is built by adding each event's TotalX to this field; it keeps the
+        /// raw pan, and speed is measured from the resisted offset.
         /// </summary>
         private double _totalPanX;
         private double _totalPanY;
@@ -158,25 +157,22 @@ namespace Helpers.Xamarin.Animation
                     element.TranslationX = moveX + this.StartTranslationX;
                     element.TranslationY = moveY + this.StartTranslationY;
 
-                    _totalPanX = moveX;
-                    _totalPanY = moveY;
-
                     // Straight-line step between the previous and current resisted offsets.
-                    _distance = Math.Sqrt(Math.Pow(_totalPanX - _previousPanX, 2) +
-                                          Math.Pow(_totalPanY - _previousPanY, 2)); //developers.google.com/web/updates/2017/12/pointer-events#pointerevents_vs_pointer-events
+                    _distance = Math.Sqrt(Math.Pow(moveX - _previousPanX, 2) +
+                                          Math.Pow(moveY - _previousPanY, 2)); //developers.google.com/web/updates/2017/12/pointer-events#pointerevents_vs_pointer-events
 
                     var elapsedTime = DateTimeOffset.Now;
                     var timeDifference = (elapsedTime - _previousMeasureTime).TotalSeconds;
                     // Example: a 5-unit step taken 0.016 s after the previous update gives a speed
                     // of 312.5.
                     Speed = _distance / timeDifference;
-                    SpeedX = (_totalPanX - _previousPanX) / timeDifference;
-                    SpeedY = (_totalPanY - _previousPanY) / timeDifference;
+                    SpeedX = (moveX - _previousPanX) / timeDifference;
+                    SpeedY = (moveY - _previousPanY) / timeDifference;
 
 
                     // Kept for the next Running update's step and interval.
-                    _previousPanX = _totalPanX;
-                    _previousPanY = _totalPanY;
+                    _previousPanX = moveX;
+                    _previousPanY = moveY;
                     _previousMeasureTime = elapsedTime;
                     break;
 

@@ -27,6 +27,11 @@ namespace Stubs.Forms
         /// </summary>
         public static double FontScale { get; set; } = 1;
 
+        /// <summary>
+        /// The platform that Device.RuntimePlatform names; the Android stand-in sets Android.
+        /// </summary>
+        public static string Platform { get; set; } = "Desktop";
+
         public static void Init()
         {
             if (_mainThread != null)
@@ -76,7 +81,7 @@ namespace Stubs.Forms
 
         public bool IsInvokeRequired => Thread.CurrentThread != _mainThread;
 
-        public string RuntimePlatform => "Desktop";
+        public string RuntimePlatform => Platform;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
