@@ -44,6 +44,7 @@ namespace Helpers.Xamarin.Tests
 
             Render(layout);
             Assert.Equal(40, layout.Measure(100, double.PositiveInfinity).Request.Height);
+            Assert.Equal(new Size(120, 20), layout.Measure(200, double.PositiveInfinity).Request);
             layout.Layout(new Rectangle(0, 0, 100, 200));
 
             Assert.Equal(new Rectangle(40, 0, 40, 20), layout.Children[1].Bounds);

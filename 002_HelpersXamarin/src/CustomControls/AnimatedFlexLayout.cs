@@ -52,7 +52,7 @@ namespace Helpers.Xamarin.CustomControls
                     // at 0 and the second at 120. The third would end at 360, so it wraps back to
                     // x, with drawY raised by the row's tallest height. A first child wider than
                     // the row also wraps, but with biggest at 0 it stays on the same line.
-                    if (drawX + childWidth > width)
+                    if (drawX + childWidth > x + width)
                     {
                         drawX = x;
                         drawY += biggest;
@@ -117,7 +117,8 @@ namespace Helpers.Xamarin.CustomControls
                 }
             }
 
-            totalHeight += rowHeight; //don't forget the last (partial) row or if there is only one row
+            totalWidth = Math.Max(rowWidth, totalWidth); //don't forget the last (partial) row or if there is only one row
+            totalHeight += rowHeight;
 
             return new SizeRequest(new Size(totalWidth, totalHeight));
         }
