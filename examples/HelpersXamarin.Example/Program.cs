@@ -82,7 +82,8 @@ namespace HelpersXamarin.Example
                     image.SetValue(SVGImage.StringToReplaceProperty, new ResourceDictionary { { "#FILL", fill } });
                 image.SetValue(SVGImage.ResourceIdProperty, "HelpersXamarin.Example.Resources." + id);
                 var canvas = (SKCanvasView)image.Content;
-                while (canvas.Snapshot == null)
+                // A repaint asked by the first of the two loads may come before the picture.
+                while (canvas.Snapshot == null || SKBitmap.FromImage(canvas.Snapshot).GetPixel(20, 20).Alpha == 0)
                     await Task.Delay(10);
                 using (var bitmap = SKBitmap.FromImage(canvas.Snapshot))
                     Console.WriteLine($"SVGImage {id}: centre pixel {bitmap.GetPixel(20, 20)}, top pixel {bitmap.GetPixel(20, 2)}");

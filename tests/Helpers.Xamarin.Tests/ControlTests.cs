@@ -65,30 +65,34 @@ namespace Helpers.Xamarin.Tests
             Assert.True(Forms.WaitFor(() => !view.AnimationIsRunning("BlinkAnimation")));
         }
 
-        private static SKColor DrawSvg(string resourceId, string fill)
+        private static SKBitmap DrawSvg(string resourceId, ResourceDictionary replacements)
         {
             SVGImage.SourceAssembly = typeof(ControlTests).Assembly;
             var image = Render(new SVGImage());
             image.Layout(new Rectangle(0, 0, 40, 40));
             var canvas = (SKCanvasView)image.Content;
-            if (fill != null)
-                image.SetValue(SVGImage.StringToReplaceProperty, new ResourceDictionary { { "#FILL", fill } });
+            if (replacements != null)
+                image.SetValue(SVGImage.StringToReplaceProperty, replacements);
             image.SetValue(SVGImage.ResourceIdProperty, resourceId);
 
-            Assert.True(Forms.WaitFor(() => canvas.Snapshot != null));
-            using (var bitmap = SKBitmap.FromImage(canvas.Snapshot))
-            {
-                // A 20x10 picture scaled to 40x40 fills the middle band and leaves the top clear.
-                Assert.Equal(0, bitmap.GetPixel(20, 2).Alpha);
-                return bitmap.GetPixel(20, 20);
-            }
+            // A repaint asked by an older load may come first, before the picture is loaded.
+            Assert.True(Forms.WaitFor(() => canvas.Snapshot != null && SKBitmap.FromImage(canvas.Snapshot).Pixels.Any(pixel => pixel.Alpha != 0)));
+            var bitmap = SKBitmap.FromImage(canvas.Snapshot);
+            // A 20x10 picture scaled to 40x40 fills the middle band and leaves the top clear.
+            Assert.Equal(0, bitmap.GetPixel(20, 2).Alpha);
+            return bitmap;
         }
 
         [Fact]
         public void SvgImageDrawsTheEmbeddedResourceScaledAndCentred()
         {
-            Assert.Equal(SKColors.Red, DrawSvg("Helpers.Xamarin.Tests.Resources.logo.svg", "#ff0000"));
-            Assert.Equal(SKColors.Blue, DrawSvg("Helpers.Xamarin.Tests.Resources.logo.svgz", null));
+            Assert.Equal(SKColors.Red, DrawSvg("Helpers.Xamarin.Tests.Resources.logo.svg", new ResourceDictionary { { "#FILL", "#ff0000" } }).GetPixel(20, 20));
+            Assert.Equal(SKColors.Blue, DrawSvg("Helpers.Xamarin.Tests.Resources.logo.svgz", null).GetPixel(20, 20));
+
+            // Text outside ASCII survives the replacements: the € is not drawn as a ?.
+            var euro = DrawSvg("Helpers.Xamarin.Tests.Resources.price.svg", new ResourceDictionary { { "#FILL", "#000000" } });
+            var question = DrawSvg("Helpers.Xamarin.Tests.Resources.price.svg", new ResourceDictionary { { "#FILL", "#000000" }, { "€", "?" } });
+            Assert.NotEqual(question.Pixels, euro.Pixels);
         }
     }
 }

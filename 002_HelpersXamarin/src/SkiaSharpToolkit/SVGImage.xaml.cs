@@ -51,8 +51,9 @@ namespace Helpers.Xamarin.SkiaSharpToolkit
         {
             SVGImage control = (SVGImage) bindable!;
             // A fresh SKSvg has no picture, so a repaint during loading clears the canvas instead
-            // of showing the previous image.
-            control._svg = new SKSvg();
+            // of showing the previous image. Each load fills its own SKSvg, so an older load that
+            // ends later cannot overwrite the current one.
+            SKSvg svg = control._svg = new SKSvg();
 
             System.Threading.Tasks.Task.Run(() =>
                                             {
@@ -74,7 +75,7 @@ namespace Helpers.Xamarin.SkiaSharpToolkit
                                                             {
                                                                 using (Stream zipper = new GZipStream(stream, CompressionMode.Decompress))
                                                                 {
-                                                                    Load(control, zipper);
+                                                                    Load(control, svg, zipper);
                                                                 }
                                                             }
                                                             catch (Exception ex)
@@ -85,7 +86,7 @@ namespace Helpers.Xamarin.SkiaSharpToolkit
                                                                 LogStream.WriteLine(ex);
                                                             }
                                                         }
-                                                        else { Load(control, stream); }
+                                                        else { Load(control, svg, stream); }
                                                     }
 
                                                     // InvalidateSurface is a UI call, so it is posted to
@@ -95,11 +96,11 @@ namespace Helpers.Xamarin.SkiaSharpToolkit
                                             });
         }
 
-        private static void Load(SVGImage control, Stream stream)
+        private static void Load(SVGImage control, SKSvg svg, Stream stream)
         {
             // With replacements, the whole document is read as text and each key is replaced in
             // dictionary order, so later keys see earlier results. The result is re-encoded as
-            // ASCII before loading. A value that is not a string becomes null, and String.Replace
+            // UTF-8 before loading. A value that is not a string becomes null, and String.Replace
             // with null removes that key's occurrences.
             if (control.StringToReplace != null && control.StringToReplace.Count > 0)
             {
@@ -111,11 +112,11 @@ namespace Helpers.Xamarin.SkiaSharpToolkit
                         text = text.Replace(_replace.Key, _replace.Value as string);
                     }
 
-                    using (MemoryStream replacedStringAsStream = new MemoryStream(Encoding.ASCII.GetBytes(text)))
-                    { control._svg.Load(replacedStringAsStream); }   
+                    using (MemoryStream replacedStringAsStream = new MemoryStream(Encoding.UTF8.GetBytes(text)))
+                    { svg.Load(replacedStringAsStream); }   
                 }
             }
-            else { control._svg.Load(stream); }
+            else { svg.Load(stream); }
         }
         
         ////
