@@ -54,6 +54,21 @@ namespace Helpers.Xamarin.Tests
         }
 
         [Fact]
+        public void DetachedRadioLeavesItsGroup()
+        {
+            var view = new ContentView();
+            var detached = Radio("page", isDefault: true, view: view);
+            detached.IsChecked = true;
+            view.Behaviors.Remove(detached);
+            var shown = Radio("page", isDefault: true);
+
+            RadioBehavior.CheckDefault("page");
+
+            Assert.True(shown.IsChecked);
+            Assert.Equal(new[] { shown }, RadioBehavior.GetGroup("page"));
+        }
+
+        [Fact]
         public void TapChecksOnlyWhenReactOnTap()
         {
             var view = new ContentView();

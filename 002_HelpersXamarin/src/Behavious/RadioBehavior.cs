@@ -194,6 +194,9 @@ namespace Helpers.Xamarin.Behavious
 			// _view is kept so that OnIsCheckedChanged can walk this view's parents when
 			// CheckVisibility is set.
 			_view = view;
+			// An instance attached again after a detach rejoins its group.
+			if (!(GetGroup(GroupName)?.Contains(this) ?? false))
+				OnGroupNameChanged(this, null, GroupName);
 			tapRecognizer = new TapGestureRecognizer();
 			tapRecognizer.Tapped += OnTapRecognizerTapped;
 			view.GestureRecognizers.Add(tapRecognizer);
@@ -202,6 +205,13 @@ namespace Helpers.Xamarin.Behavious
 		protected override void OnDetachingFrom(View view)
 		{
 			_view = null;
+			// A detached instance leaves its group, so the static lists keep no stale instances.
+			var group = GetGroup(GroupName);
+			group?.Remove(this);
+			if (group?.Count == 0 && !string.IsNullOrEmpty(GroupName))
+				radioGroups.Remove(GroupName);
+			if (_lastChecked.TryGetValue(GroupName ?? string.Empty, out var last) && last == this)
+				_lastChecked.Remove(GroupName ?? string.Empty);
 			base.OnDetachingFrom(view);
 			view.GestureRecognizers.Remove(tapRecognizer);
 			tapRecognizer.Tapped -= OnTapRecognizerTapped;
