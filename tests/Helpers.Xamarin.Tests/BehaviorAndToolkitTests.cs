@@ -120,6 +120,7 @@ namespace Helpers.Xamarin.Tests
             Assert.Equal(0.0, timesPlus.Convert(8.0, typeof(double), null, CultureInfo.InvariantCulture));
             Assert.Equal(true, zero.Convert(0, typeof(bool), null, CultureInfo.InvariantCulture));
             Assert.Equal(true, zero.Convert(3, typeof(bool), false, CultureInfo.InvariantCulture));
+            Assert.Equal(false, zero.Convert(0, typeof(bool), "False", CultureInfo.InvariantCulture));
         }
 
         [Fact]

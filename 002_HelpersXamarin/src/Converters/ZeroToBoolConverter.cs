@@ -1,6 +1,6 @@
 /*
- * Maps a bound int to a bool: zero gives the parameter's bool (true when no parameter is given)
- * and any other value gives its opposite. It is one-way only and can be used directly as a markup
+ * Maps a bound int to a bool: zero gives the parameter's bool, given as a bool or as its text in
+ * markup (true when no parameter is given), and any other value gives its opposite. It is one-way only and can be used directly as a markup
  * extension.
  */
 using System;
@@ -14,7 +14,7 @@ namespace Helpers.Xamarin.Converters
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			int val = (int) value;
-			bool targetWhenZero = (bool) (parameter ?? true);
+			bool targetWhenZero = parameter is string text ? bool.Parse(text) : (bool) (parameter ?? true);
 			return val == 0 ? targetWhenZero : !targetWhenZero;
 		}
 

@@ -6,11 +6,6 @@ using Xamarin.Forms;
 
 namespace Helpers.Xamarin.PlatformSpecific
 {
-    public interface IDeviceOrientation
-    {
-        Thickness GetSafeArea();
-    }
-
     public abstract class DeviceOrientation : IDeviceOrientation
     {
         public abstract Thickness GetSafeArea();
