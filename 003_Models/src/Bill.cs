@@ -645,11 +645,10 @@ namespace Models
                 var i = FixedState.IndexOf(propertyName);
 
                 // Re-fixing the property that is already the most recent one changes nothing, so
-                // no IsFixed notification or group refresh is raised; note that the save flag is
-                // forced on here instead of being restored.
+                // no IsFixed notification or group refresh is raised.
                 if (i == FixedState.Count - 1)
                 {
-                    IsFixedStateAutomaticSaveActivated = true;
+                    IsFixedStateAutomaticSaveActivated = oldState;
                     return;
                 }
                 FixedState.RemoveAt(i);
@@ -775,6 +774,7 @@ namespace Models
         private bool _previousTotalIsFixed;
         private bool _previousEqualPerPersonIsFixed;
         private string _previousCurrency;
+        private int _previousCurrencyDecimalPartLength;
         private string _previousNote;
         private DateTimeOffset _previousArchivingDate;
         private DateTimeOffset _previousModificationDate;
@@ -809,6 +809,7 @@ namespace Models
             _previousTotalIsFixed = TotalIsFixed;
             _previousEqualPerPersonIsFixed = EqualPerPersonIsFixed;
             _previousCurrency = Currency;
+            _previousCurrencyDecimalPartLength = CurrencyDecimalPartLength;
             _previousNote = Note;
             _previousArchivingDate = ArchivingDate;
             _previousModificationDate = ModificationDate;
@@ -827,6 +828,8 @@ namespace Models
                 OnPropertyChanged(nameof(IsTaxIncludedInTip));
             if (_previousCurrency != Currency)
                 OnPropertyChanged(nameof(Currency));
+            if (_previousCurrencyDecimalPartLength != CurrencyDecimalPartLength)
+                OnPropertyChanged(nameof(CurrencyDecimalPartLength));
             if (_previousBillWithoutTax != BillWithoutTax)
                 OnPropertyChanged(nameof(BillWithoutTax));
             if (_previousTaxPercent != TaxPercent)

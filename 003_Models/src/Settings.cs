@@ -30,10 +30,13 @@ namespace Models
         /// </summary>
         public bool IncludeTaxInTip
         {
-            // Changing this raises PropertyChanged for IncludeTaxInTip only, so listeners to
-            // DefaultTaxPercent must re-read it then.
+            // A change also raises PropertyChanged for DefaultTaxPercent, which it masks.
             get => _includeTaxInTip;
-            set => SetProperty(ref _includeTaxInTip, value);
+            set
+            {
+                if (SetProperty(ref _includeTaxInTip, value))
+                    OnPropertyChanged(nameof(DefaultTaxPercent));
+            }
         }
 
         /// <summary>

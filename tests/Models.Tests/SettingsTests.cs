@@ -18,7 +18,7 @@ namespace Models.Tests
             settings.IncludeTaxInTip = false;
 
             Assert.Equal(8m, settings.DefaultTaxPercent);
-            Assert.Equal(new[] { "IncludeTaxInTip", "IncludeTaxInTip" }, changed);
+            Assert.Equal(new[] { "IncludeTaxInTip", "DefaultTaxPercent", "IncludeTaxInTip", "DefaultTaxPercent" }, changed);
         }
 
         [Fact]
