@@ -210,8 +210,9 @@ namespace Helpers.Xamarin.Behavious
 			group?.Remove(this);
 			if (group?.Count == 0 && !string.IsNullOrEmpty(GroupName))
 				radioGroups.Remove(GroupName);
-			if (_lastChecked.TryGetValue(GroupName ?? string.Empty, out var last) && last == this)
-				_lastChecked.Remove(GroupName ?? string.Empty);
+			var key = GroupName ?? string.Empty;
+			if (_lastChecked.TryGetValue(key, out var last) && last == this)
+				_lastChecked.Remove(key);
 			base.OnDetachingFrom(view);
 			view.GestureRecognizers.Remove(tapRecognizer);
 			tapRecognizer.Tapped -= OnTapRecognizerTapped;

@@ -1,7 +1,7 @@
 /*
  * Maps a bound int to a bool: zero gives the parameter's bool, given as a bool or as its text in
- * markup (true when no parameter is given), and any other value gives its opposite. It is one-way only and can be used directly as a markup
- * extension.
+ * markup (true when no parameter is given), and any other value gives its opposite. It is one-way
+ * only and can be used directly as a markup extension.
  */
 using System;
 using System.Globalization;
