@@ -350,7 +350,7 @@ namespace Models
                 // With zero or fewer persons there is no share, so EqualPerPerson becomes null
                 // instead of dividing by zero.
                 if (_numberOfPersons > 0)
-                    _equalPerPerson = _total.GetValueOrDefault() / (decimal)_numberOfPersons;
+                    _equalPerPerson = _total.GetValueOrDefault() / _numberOfPersons;
                 else
                     _equalPerPerson = null;
             }
@@ -366,7 +366,7 @@ namespace Models
                     _tipPercent = 0;
                 _total = _billWithTax.GetValueOrDefault() + _tip.GetValueOrDefault();
                 if (_numberOfPersons > 0)
-                    _equalPerPerson = _total.GetValueOrDefault() / (decimal)_numberOfPersons;
+                    _equalPerPerson = _total.GetValueOrDefault() / _numberOfPersons;
                 else
                     _equalPerPerson = null;
             }

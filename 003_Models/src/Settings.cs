@@ -46,10 +46,10 @@ namespace Models
         {
             // The stored percent is kept while IncludeTaxInTip is true. Example: with the flag on,
             // set 8 and read 0; clear the flag and it reads 8 again.
-            get => _includeTaxInTip ? 0 : _defaultTaxPercentPercent;
+            get => _includeTaxInTip ? 0 : _defaultTaxPercent;
             // SetProperty compares against the stored field, not against the 0 the getter may
             // return.
-            set => SetProperty(ref _defaultTaxPercentPercent, value);
+            set => SetProperty(ref _defaultTaxPercent, value);
         }
 
         /// <summary>
@@ -57,8 +57,8 @@ namespace Models
         /// </summary>
         public decimal DefaultTipPercent
         {
-            get => _defaultTipPercentPercent;
-            set => SetProperty(ref _defaultTipPercentPercent, value);
+            get => _defaultTipPercent;
+            set => SetProperty(ref _defaultTipPercent, value);
         }
 
         /// <summary>
@@ -101,10 +101,9 @@ namespace Models
         /// </summary>
         public string DefaultCurrency
         {
-            // The backing field is _currentCurrency. It has no initializer, so it starts null
-            // until set.
-            get => _currentCurrency;
-            set => SetProperty(ref _currentCurrency, value);
+            // The backing field has no initializer, so it starts null until set.
+            get => _defaultCurrency;
+            set => SetProperty(ref _defaultCurrency, value);
         }
 
         /// <summary>
@@ -270,13 +269,13 @@ namespace Models
             OnPropertyChanged(nameof(PredefinedTip));
         }
 
-        private decimal _defaultTipPercentPercent;
-        private decimal _defaultTaxPercentPercent;
+        private decimal _defaultTipPercent;
+        private decimal _defaultTaxPercent;
         private bool _includeTaxInTip;
         private int _decimalPartLengthTipPercent;
         private int _decimalPartLengthTaxPercent;
         private int _defaultNumberOfPersons;
-        private string _currentCurrency;
+        private string _defaultCurrency;
         private string? _homeCurrency;
         private string? _currentFilter;
         private int _homeCurrencyDecimalPartLength;
