@@ -61,7 +61,7 @@ namespace Helpers.Xamarin.Animation
 
             try
             {
-				ret = await TransmuteColorPropertyAnimation(self, new Action<Color>((color) => { self.BackgroundColor = color; }), nameof(ChangeBackgroundColorTo), ((t) => TransformLikeOpacity(fromColor, newColor, t)), length, easing);
+				ret = await TransmuteColorPropertyAnimation(self, color => self.BackgroundColor = color, nameof(ChangeBackgroundColorTo), ((t) => TransformLikeOpacity(fromColor, newColor, t)), length, easing);
 			} catch
             {
 				self.BackgroundColor = fromColor;

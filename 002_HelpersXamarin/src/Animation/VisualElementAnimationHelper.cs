@@ -161,8 +161,8 @@ namespace Helpers.Xamarin.Animation
                     _distance = Math.Sqrt(Math.Pow(moveX - _previousPanX, 2) +
                                           Math.Pow(moveY - _previousPanY, 2)); //developers.google.com/web/updates/2017/12/pointer-events#pointerevents_vs_pointer-events
 
-                    var elapsedTime = DateTimeOffset.Now;
-                    var timeDifference = (elapsedTime - _previousMeasureTime).TotalSeconds;
+                    var measureTime = DateTimeOffset.Now;
+                    var timeDifference = (measureTime - _previousMeasureTime).TotalSeconds;
                     // Example: a 5-unit step taken 0.016 s after the previous update gives a speed
                     // of 312.5.
                     Speed = _distance / timeDifference;
@@ -173,7 +173,7 @@ namespace Helpers.Xamarin.Animation
                     // Kept for the next Running update's step and interval.
                     _previousPanX = moveX;
                     _previousPanY = moveY;
-                    _previousMeasureTime = elapsedTime;
+                    _previousMeasureTime = measureTime;
                     break;
 
                 case GestureStatus.Completed:

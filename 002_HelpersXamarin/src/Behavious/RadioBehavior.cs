@@ -233,9 +233,7 @@ namespace Helpers.Xamarin.Behavious
 			if (groupName == null)
 				groupName = string.Empty;
 
-			List<RadioBehavior> group = null;
-
-			group = string.IsNullOrEmpty(groupName) ? defaultGroup : radioGroups.ContainsKey(groupName) ? radioGroups[groupName] : null;
+			List<RadioBehavior> group = string.IsNullOrEmpty(groupName) ? defaultGroup : radioGroups.ContainsKey(groupName) ? radioGroups[groupName] : null;
 			if (group == null)
 				return;
 			// Only the first checked instance, in list order, is remembered and unchecked.
@@ -262,9 +260,7 @@ namespace Helpers.Xamarin.Behavious
 			if (groupName == null)
 				groupName = string.Empty;
 
-			List<RadioBehavior> group = null;
-
-			group = string.IsNullOrEmpty(groupName) ? defaultGroup : radioGroups.ContainsKey(groupName) ? radioGroups[groupName] : null;
+			List<RadioBehavior> group = string.IsNullOrEmpty(groupName) ? defaultGroup : radioGroups.ContainsKey(groupName) ? radioGroups[groupName] : null;
 			if (group == null)
 				return;
 			// Checks the first instance with IsDefault set, in the order instances joined the

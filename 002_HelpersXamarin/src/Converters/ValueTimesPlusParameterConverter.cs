@@ -16,8 +16,7 @@ namespace Helpers.Xamarin.Converters
 			double val;
 			if (value is int)
 			{
-				int i = (int)value;
-				val = i;
+				val = (int)value;
 			}
             else
 			{

@@ -87,7 +87,7 @@ namespace Helpers.Xamarin.CustomControls
                     var currentCalc = new FontCalc(this, FontSize, label.Width * widthRestrict, -1); //ignore height
                     if (currentCalc.TextHeight > label.Height || currentCalc.TextWidth > label.Width)
                     {
-                        lowerFontCalc = new FontCalc(this, adjustedMinFontSize, label.Width * widthRestrict, -1); ;
+                        lowerFontCalc = new FontCalc(this, adjustedMinFontSize, label.Width * widthRestrict, -1);
                         upperFontCalc = currentCalc;
                     }
                     else
@@ -98,7 +98,7 @@ namespace Helpers.Xamarin.CustomControls
                 }
                 else
                 {
-                    lowerFontCalc = new FontCalc(this, adjustedMinFontSize, label.Width * widthRestrict, -1); ;
+                    lowerFontCalc = new FontCalc(this, adjustedMinFontSize, label.Width * widthRestrict, -1);
                     upperFontCalc = new FontCalc(this, adjustedMaxFontSize, label.Width * widthRestrict, -1);
                 }
 

@@ -107,9 +107,9 @@ namespace Helpers.Xamarin.SkiaSharpToolkit
                 using (StreamReader reader = new StreamReader(stream))
                 {
                     string text = reader.ReadToEnd();
-                    foreach (KeyValuePair<string, object?> _replace in control.StringToReplace)
+                    foreach (KeyValuePair<string, object?> replacement in control.StringToReplace)
                     {
-                        text = text.Replace(_replace.Key, _replace.Value as string);
+                        text = text.Replace(replacement.Key, replacement.Value as string);
                     }
 
                     using (MemoryStream replacedStringAsStream = new MemoryStream(Encoding.UTF8.GetBytes(text)))

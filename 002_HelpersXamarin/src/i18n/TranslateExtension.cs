@@ -35,14 +35,14 @@ namespace Helpers.Xamarin.i18n
 				return "";
 
 			var ci = System.Globalization.CultureInfo.CurrentCulture;
-            var imageResource = new ResourceManager(_resourceSource);
+            var resourceManager = new ResourceManager(_resourceSource);
 
-            var condition = imageResource.GetString(Text, ci);
+            var translation = resourceManager.GetString(Text, ci);
 
-            if (condition == null)
-                condition = Text;   //In the case that the key is not found, just write the text without translation (so that we see it on the page)
+            if (translation == null)
+                translation = Text;   //In the case that the key is not found, just write the text without translation (so that we see it on the page)
 
-			return condition;
+			return translation;
 		}
 	}
 }
