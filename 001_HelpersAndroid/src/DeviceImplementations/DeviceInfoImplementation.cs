@@ -17,8 +17,7 @@ namespace Helpers.Android.DeviceImplementations
 
         public int GetAndroidApiLevel()
         {
-            int apiLevel = (int)global::Android.OS.Build.VERSION.SdkInt;
-            return apiLevel;
+            return (int)global::Android.OS.Build.VERSION.SdkInt;
         }
 
         public string GetAndroidInstallerPackageName()
@@ -44,11 +43,8 @@ namespace Helpers.Android.DeviceImplementations
         public double GetAndroidAnimatorDurationScale()
         {
             // Falls back to 1 (normal speed) when the setting is absent.
-            float animatorDurationScale =
-                global::Android.Provider.Settings.Global.GetFloat(global::Android.App.Application.Context.ContentResolver,
-                    global::Android.Provider.Settings.Global.AnimatorDurationScale, 1);
-
-            return animatorDurationScale;
+            return global::Android.Provider.Settings.Global.GetFloat(global::Android.App.Application.Context.ContentResolver,
+                global::Android.Provider.Settings.Global.AnimatorDurationScale, 1);
         }
 
         public bool AreAnimationsEnabled()

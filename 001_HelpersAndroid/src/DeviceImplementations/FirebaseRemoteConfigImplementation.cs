@@ -22,7 +22,7 @@ namespace Helpers.Android.DeviceImplementations
 
 			// Firebase takes defaults only as Java objects, so each .NET value is boxed into its
 			// Java type.
-			var defambapl = new Dictionary<string, Java.Lang.Object>();
+			var javaDefaults = new Dictionary<string, Java.Lang.Object>();
 
 			if (defaults != null)
 			{
@@ -32,23 +32,19 @@ namespace Helpers.Android.DeviceImplementations
 					// null value throws NullReferenceException from GetType.
 					if (defaultPair.Value is string s)
 					{
-						var java_String_value = new Java.Lang.String(s.ToCharArray());
-						defambapl[defaultPair.Key] = java_String_value;
+						javaDefaults[defaultPair.Key] = new Java.Lang.String(s.ToCharArray());
 					}
 					else if (defaultPair.Value is bool b)
 					{
-						var java_Boolean_value = new Java.Lang.Boolean(b);
-						defambapl[defaultPair.Key] = java_Boolean_value;
+						javaDefaults[defaultPair.Key] = new Java.Lang.Boolean(b);
 					}
 					else if (defaultPair.Value is long l)
 					{
-						var java_Boolean_value = new Java.Lang.Long(l);
-						defambapl[defaultPair.Key] = java_Boolean_value;
+						javaDefaults[defaultPair.Key] = new Java.Lang.Long(l);
 					}
 					else if (defaultPair.Value is int i)
 					{
-						var java_Boolean_value = new Java.Lang.Integer(i);
-						defambapl[defaultPair.Key] = java_Boolean_value;
+						javaDefaults[defaultPair.Key] = new Java.Lang.Integer(i);
 					}
 					else
 					{
@@ -57,7 +53,7 @@ namespace Helpers.Android.DeviceImplementations
 				}
 			}
 			// Runs even when defaults is null, so an empty map is set in that case.
-			await FirebaseRemoteConfig.Instance.SetDefaultsAsync(defambapl);
+			await FirebaseRemoteConfig.Instance.SetDefaultsAsync(javaDefaults);
 
 		}
 		/// <summary>

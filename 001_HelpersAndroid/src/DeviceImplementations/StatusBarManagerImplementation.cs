@@ -59,14 +59,14 @@ namespace Helpers.Android.DeviceImplementations
 
             var resources = Activity.Resources;
             var metrics = resources.DisplayMetrics;
-            var ratio = ( float ) metrics.Density;
+            var ratio = metrics.Density;
             return  result / ratio;
         }
 
         public void SetDarkTheme()
         {
             // System UI light flags need API 23 or above; older versions are left unchanged.
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -80,7 +80,7 @@ namespace Helpers.Android.DeviceImplementations
 
         public void SetLightTheme()
         {
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {

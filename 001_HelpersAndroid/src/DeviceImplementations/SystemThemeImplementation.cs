@@ -16,7 +16,7 @@ namespace Helpers.Android.DeviceImplementations
         public Task<Theme> GetOperatingSystemTheme()
         {
             // Before API 8
-            if ((int)Build.VERSION.SdkInt < 8)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Froyo)
                 return Task.FromResult(Theme.Unknown);
 
             // Masking keeps only the night bits of UiMode; an undefined night mode maps to

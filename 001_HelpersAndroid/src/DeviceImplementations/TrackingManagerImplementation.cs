@@ -11,7 +11,7 @@ namespace Helpers.Android.DeviceImplementations
 	/// </summary>
 	public class TrackingManagerImplementation : ITrackingManager
 	{
-		public void RequestTrackingAuthorization(Action<TrackingStatus> competition)
+		public void RequestTrackingAuthorization(Action<TrackingStatus> completion)
 		{
 
 		}
