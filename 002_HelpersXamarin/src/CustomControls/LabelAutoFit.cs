@@ -170,9 +170,9 @@ namespace Helpers.Xamarin.CustomControls
             if (containerWidth < 0) { containerWidth = double.PositiveInfinity; }
             if (containerHeight < 0) { containerHeight = double.PositiveInfinity; }
 
-            var obstacleSize = element.Measure(containerWidth, containerHeight, MeasureFlags.IncludeMargins);
-            TextHeight = obstacleSize.Request.Height;
-            TextWidth = obstacleSize.Request.Width;
+            var measuredSize = element.Measure(containerWidth, containerHeight, MeasureFlags.IncludeMargins);
+            TextHeight = measuredSize.Request.Height;
+            TextWidth = measuredSize.Request.Width;
         }
     }
 }
